@@ -1,5 +1,5 @@
 using Microsoft.Practices.Composite.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using BelneLia.TorroRex.Localization;
 using BelneLia.TorroRex.UI.Infrastructure;
 using BelneLia.TorroRex.Utility;

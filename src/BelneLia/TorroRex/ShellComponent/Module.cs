@@ -1,7 +1,8 @@
 using BelneLia.TorroRex.UI.Infrastructure;
 using enUtility = BelneLia.TorroRex.Utility;
 using BelneLia.TorroRex.UI;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
 using BelneLia.Visualisation.CommonShell;

@@ -6,7 +6,7 @@ using BelneLia.TorroRex.Infrastructure;
 using BelneLia.TorroRex.UI.Infrastructure;
 using BelneLia.TorroRex.Utility;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using BelneLia.TorroRex.Localization;
 
 namespace BelneLia.TorroRex.ShellComponent
@@ -531,6 +531,111 @@ namespace BelneLia.TorroRex.ShellComponent
             }
         }
 
+        /// <summary>
+        /// Adds the assay library node to the tree, once.
+        /// </summary>
+        private void AddLibraryModel()
+        {
+            if (ModelList.Any(m => string.Equals(m.Type, "VALVARIALibraryViewModel")))
+            {
+                return;
+            }
+            ModelList.Add(UnityContainer.Resolve<IValvariaViewModel>("VALVARIALibraryViewModel"));
+        }
+
+        /// <summary>
+        /// Adds the PIMS table node when the PIMS integrator add-in is present and the tree has
+        /// none yet.
+        /// </summary>
+        private void AddPimsTableModel()
+        {
+            if (AAMPlugInManager.GetPlugInByName("VALVARIAPimsIntegrator") == null || GetPimsTableModel() != null)
+            {
+                return;
+            }
+            ModelList.Add(UnityContainer.Resolve<IValvariaViewModel>("VALVARIAPimsTableViewModel"));
+        }
+
+        #endregion
+
+        #region Fluid package
+        /// <summary>
+        /// A current case without its default fluid package gets one made of all pure components.
+        /// Returns false when there is no case or the package could not be made.
+        /// </summary>
+        private bool CreateFluidPackageWhenNoDefaultFP()
+        {
+            IValvariaCase valvariaCase = GetCurrentCase();
+            if (valvariaCase == null)
+            {
+                return false;
+            }
+            if (valvariaCase.FindFluidPackage(valvariaCase.DefaultRefsysFP) != null)
+            {
+                return true;
+            }
+            var componentList = UnityContainer.Resolve<IValvariaComponentList>();
+            IValvariaUnitTable unitTable = UnityContainer.Resolve<IValvariaUnitTable>();
+            List<VALVARIAComponentFormat> formatList = new List<VALVARIAComponentFormat>();
+            foreach (string componentName in componentList.ComponentNames)
+            {
+                // Same values as for an assay's pure components: the boiling point in Kelvin.
+                IValvariaComponent c = componentList.FindComponent(componentName);
+                AddPureComponentInDataFroCreatingFluidPackage(unitTable, formatList, c, c.GetPropertyByName("MolecularWeight").ValueSI,
+                    c.BoilingPoint.ValueSI + 273.15, c.GetPropertyByName("StdLiquidDensity").ValueSI);
+            }
+            string name = string.IsNullOrEmpty(valvariaCase.DefaultRefsysFP) ? "Default" : valvariaCase.DefaultRefsysFP;
+            return valvariaCase.CreateFluidPackage(name, formatList) != null;
+        }
+
+        /// <summary>
+        /// Assays are added against the current case's default fluid package, which must exist and
+        /// be valid.
+        /// </summary>
+        private bool CheckFluidPackageWhenAddAssays()
+        {
+            IValvariaCase valvariaCase = GetCurrentCase();
+            if (valvariaCase == null)
+            {
+                return false;
+            }
+            IValvariaFluidPackage fluidPackage = valvariaCase.FindFluidPackage(valvariaCase.DefaultRefsysFP);
+            return fluidPackage != null && fluidPackage.IsValid;
+        }
+
+        private void AddPureComponentInDataFroCreatingFluidPackage(IValvariaUnitTable unitTable, List<VALVARIAComponentFormat> formatList, IValvariaComponent component, double molecularWeight, double boilingPoint, double density)
+        {
+            formatList.Add(new VALVARIAComponentFormat
+            {
+                Name = component.Name,
+                MolecularWeight = molecularWeight,
+                BoilingPoint = boilingPoint,
+                Density = density
+            });
+        }
+
+        private void AddHypoComponentInDataFroCreatingFluidPackage(List<VALVARIAComponentFormat> formatList, double mw, double tb, double density, double lowTemp, double highTemp, string name)
+        {
+            formatList.Add(new VALVARIAComponentFormat
+            {
+                Name = name,
+                IsHypo = true,
+                MolecularWeight = mw,
+                BoilingPoint = tb,
+                Density = density,
+                LowTemperature = lowTemp,
+                HighTemperature = highTemp
+            });
+        }
+
+        /// <summary>
+        /// Gives the assay its own fluid package, named after the assay, made of the components
+        /// of formatList.
+        /// </summary>
+        private void UpdateAssayFluidPackage(IUnityContainer container, IEventAggregator eventAggregator, IValvariaAssay assay, IValvariaCase valvariaCase, List<VALVARIAComponentFormat> formatList)
+        {
+            assay.RefsysFluidPkg = valvariaCase.CreateFluidPackage(assay.Name, formatList);
+        }
         #endregion
 
         private bool IsKey

@@ -6,7 +6,7 @@ using BelneLia.TorroRex.Utility;
 using BelneLia.Visualisation.CommonShell;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -265,6 +265,73 @@ namespace BelneLia.TorroRex.ShellComponent
 
             return unitSet;
         }
+
+        /// <summary>
+        /// The unit set names offered, in the order SI, Metric, English.
+        /// </summary>
+        public List<string> UnitSets
+        {
+            get { return _UnitSets; }
+        }
+
+        public string SelectedUnitSetCase
+        {
+            get { return _SelectedUnitSetCase; }
+            set
+            {
+                _SelectedUnitSetCase = value;
+                OnPropertyChanged("SelectedUnitSetCase");
+            }
+        }
+
+        public string SelectedUnitSetLibrary
+        {
+            get { return _SelectedUnitSetLibrary; }
+            set
+            {
+                _SelectedUnitSetLibrary = value;
+                OnPropertyChanged("SelectedUnitSetLibrary");
+            }
+        }
+
+        public string GlobalUnitSet
+        {
+            get { return _GlobalUnitSet; }
+            set
+            {
+                _GlobalUnitSet = value;
+                OnPropertyChanged("GlobalUnitSet");
+            }
+        }
+
+        /// <summary>
+        /// Makes the unit set the global one and stores it in the user's VALVARIA key, which is
+        /// created when missing.
+        /// </summary>
+        public void SetGlobalUnitSetToRegistry(string unitSet)
+        {
+            GlobalUnitSet = unitSet;
+            using (RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(VALVARIA_FILE_REGKEY))
+            {
+                rootKey.SetValue("GlobalUnitSet", unitSet);
+            }
+        }
+
+        /// <summary>
+        /// The unit set chosen in the ribbon's combo becomes the current case's unit set, the
+        /// selections follow it and the tree is refreshed.
+        /// </summary>
+        public void UnitSetChanged(string selectedUnitSet, string comboName, string oldValue, string newValue)
+        {
+            IValvariaCase currentCase = GetCurrentCase();
+            if (currentCase == null)
+            {
+                return;
+            }
+            currentCase.CurrentUnits = GetGlobalUnitSet(selectedUnitSet);
+            UpdateUnitSetInOpenCase(currentCase.CurrentUnits.Name);
+            UnitSetChange();
+        }
         //End of unit set
         #endregion
 
@@ -279,7 +346,6 @@ namespace BelneLia.TorroRex.ShellComponent
             get { return _Filename; }
             set { _Filename = value; }
         }
-        public CommonShellApplication Application { get; set; }
         public string ApplicationTitle
         {
             get { return _applicationTitle; }
@@ -638,6 +704,7 @@ namespace BelneLia.TorroRex.ShellComponent
 		/// </summary>
 		public void Dispose()
 		{
+            AAMPlugInManager.ExitAllPlugIn();
             foreach (IntPtr lib in LoadLibrarys)
             {
                 NativeMethods.FreeLibrary(lib);

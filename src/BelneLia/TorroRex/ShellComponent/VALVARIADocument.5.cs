@@ -13,7 +13,7 @@ using Infragistics.Windows.Ribbon;
 using Infragistics.Windows.Controls;
 using Infragistics.Windows.Editors;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

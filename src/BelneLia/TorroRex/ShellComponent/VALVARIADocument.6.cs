@@ -8,7 +8,7 @@ using System.Windows;
 using System.Windows.Input;
 using BelneLia.TorroRex.UI.Infrastructure;
 
-using Microsoft.Practices.Unity;
+using Unity;
 using BelneLia.Visualisation.CommonShell;
 using BelneLia.TorroRex.Utility;
 using BelneLia.TorroRex.Localization;
@@ -610,5 +610,159 @@ namespace BelneLia.TorroRex.ShellComponent
         }
 
         public ICommand BlendCommand { get; private set; }
+
+        /// <summary>
+        /// The blend is created in the case; its node is added when the tree has none for it.
+        /// </summary>
+        private void ExecuteBlendCommand(object args)
+        {
+            BlendAssays();
+            IValvariaAssay blend = GetCurrentCase().FindAssay("Blend");
+            if (blend != null && GetAssayViewModelByUUID(blend.uuid) == null)
+            {
+                AddEmptyAssay(blend.Name, "VALVARIABlendAssayViewModel");
+            }
+        }
+
+        /// <summary>
+        /// Blending needs a current case with at least one characterized assay.
+        /// </summary>
+        private bool CanExecuteBlendCommand(object args)
+        {
+            var document = GetCurrentCase();
+            return document != null && document.Assays.Any(a => a.Description.Status == ValvariaAssayStatus.Characterized);
+        }
+
+        public ICommand AssayDownloadCommand { get; private set; }
+        private void ExecuteAssayDownloadCommand(object args)
+        {
+            UnityContainer.Resolve<IValvariaExternalAssayDownloadManager>().GenerateAssayDownloadData();
+        }
+
+        /// <summary>
+        /// Downloading adds assays, which Sample mode does not allow, as for the other imports.
+        /// </summary>
+        private bool CanExecuteAssayDownloadCommand(object args)
+        {
+            var options = UnityContainer.Resolve<IValvariaOptions>();
+            return options.RunMode != VALVARIARunMode.Sample;
+        }
+
+        /// <summary>
+        /// The screens of these commands belong to other modules, which run a command when this
+        /// event names it.
+        /// </summary>
+        private void PublishRunCommand(string commandName)
+        {
+            EventAggregator.GetEvent<VALVARIARunCommandEvent>().Publish(new VALVARIARunCommandEventArgs { CommandName = commandName });
+        }
+
+        public ICommand GenerateReportCommand { get; private set; }
+        private void ExecuteGenerateReportCommand(object args)
+        {
+            PublishRunCommand("GenerateReport");
+        }
+
+        private bool CanExecuteGenerateReportCommand(object args)
+        {
+            return GetCurrentCase() != null;
+        }
+
+        public ICommand AssayWatcherCommand { get; private set; }
+        private void ExecuteAssayWatcherCommand(object args)
+        {
+            PublishRunCommand("AssayWatcher");
+        }
+
+        private bool CanExecuteAssayWatcherCommand(object args)
+        {
+            return GetCurrentCase() != null;
+        }
+
+        public ICommand ReCutPIMSMappingCommand { get; private set; }
+        private void ExecuteReCutPIMSMappingCommand(object args)
+        {
+            PublishRunCommand("ReCutPIMSMapping");
+        }
+
+        /// <summary>
+        /// The mapping is that of the PIMS table, which the tree has only with the PIMS
+        /// integrator.
+        /// </summary>
+        private bool CanExecuteReCutPIMSMappingCommand(object args)
+        {
+            return GetPimsTableModel() != null;
+        }
+
+        public ICommand ManageAssayLibraryCommand { get; private set; }
+        private void ExecuteManageAssayLibraryCommand(object args)
+        {
+            PublishRunCommand("ManageAssayLibrary");
+        }
+
+        private bool CanExecuteManageAssayLibraryCommand(object args)
+        {
+            return true;
+        }
+
+        public ICommand OptionsCommand
+        {
+            get { return _optionsCommand; }
+            private set
+            {
+                _optionsCommand = value;
+                OnPropertyChanged("OptionsCommand");
+            }
+        }
+
+        private void ExecuteOptionsCommand(object args)
+        {
+            PublishRunCommand("Options");
+        }
+
+        private bool CanExecute_Options(object args)
+        {
+            return true;
+        }
+
+        public ICommand PlugInCommand
+        {
+            get { return _plugInCommand; }
+            private set
+            {
+                _plugInCommand = value;
+                OnPropertyChanged("PlugInCommand");
+            }
+        }
+
+        /// <summary>
+        /// On OK the add-ins left in the Plug-In Manager are loaded and the removed ones dropped.
+        /// </summary>
+        private void ExecutePlugInCommand(object args)
+        {
+            var dlg = new VALVARIA.ShellComponent.VALVARIAPlugInManageDlg();
+            dlg.Owner = Application.ActiveWindow as Window;
+            if (dlg.ShowDialog() == true)
+            {
+                AAMPlugInManager.DynamicLoadAssembly(dlg.DicFilesToLoad);
+                AAMPlugInManager.DynamicRemoveAssembly(dlg.DicFilesToRemove);
+            }
+        }
+
+        private bool CanExecute_PlugIn(object args)
+        {
+            return true;
+        }
+
+        public ICommand MigrateCustomLibraryCommand { get; private set; }
+        private void ExecuteMigrateCustomLibraryCommand(object args)
+        {
+            InitializeLibraryMigration();
+        }
+
+        private bool CanExecuteMigrateCustomLibraryCommand(object args)
+        {
+            return true;
+        }
     }
 }

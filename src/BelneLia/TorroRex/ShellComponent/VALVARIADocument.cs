@@ -2,7 +2,7 @@ using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation;
 using Microsoft.Practices.Composite.Presentation.Commands;
 using Microsoft.Practices.Composite.Presentation.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Win32;
 using BelneLia.TorroRex.Infrastructure;
 using BelneLia.TorroRex.Localization;
@@ -35,6 +35,8 @@ namespace BelneLia.TorroRex.ShellComponent
         private XamRibbon _propertyManageRibbon = null;
         private XamRibbon _mainRibbon = null;
         private List<IntPtr> LoadLibrarys = new List<IntPtr>();
+        // The host hands in its application object when the container builds the document.
+        [Dependency]
         public CommonShellApplication Application { get; set; }
         public IValvariaPlugInManager AAMPlugInManager { get; set; }
         private bool _isNewFlag = true;
@@ -123,6 +125,9 @@ namespace BelneLia.TorroRex.ShellComponent
             UnityContainer.BuildUp(VALVARIAGlobalObjectAccessor.Instance);
             var o = UnityContainer.Resolve<IValvariaOptions>();
             o.RestoreSetting();
+            // The plug-in manager takes the container from the global accessor, so the add-ins
+            // are loaded once the accessor is built up.
+            AAMPlugInManager.InitializeValvariaIntegrator();
         }
         /// <summary>
         /// The plug-in is resolved by name, and Unity throws if it is not registered. The launching
@@ -149,6 +154,61 @@ namespace BelneLia.TorroRex.ShellComponent
         private void UpdatePlotGallery()
         {
             (MainRibbon as VALVARIARibbon).TriggerPlotToRefresh = !(MainRibbon as VALVARIARibbon).TriggerPlotToRefresh; 
+        }
+
+        /// <summary>
+        /// The plot screens of the plot gallery belong to the plot manager registered in the
+        /// container.
+        /// </summary>
+        public IValvariaPlotManager GetPlotManager()
+        {
+            return UnityContainer.Resolve<IValvariaPlotManager>();
+        }
+
+        private void OnActiveScreenChanged(object activeScreen)
+        {
+            RefreshCommandsExecuteStatus();
+        }
+
+        private void OnSelectedGroupChanged(object selectedGroup)
+        {
+            RefreshCommandsExecuteStatus();
+        }
+
+        /// <summary>
+        /// Both characterize commands ask again whether they can run, and the button's tooltip is
+        /// read again.
+        /// </summary>
+        private void VALVARIARefreshCharacterizeButtonEventHandler(object args)
+        {
+            (CharacterizeAssayCommand as DelegateCommand<object>).RaiseCanExecuteChanged();
+            (CharacterizeAssayWithoutAdjustingCommand as DelegateCommand<object>).RaiseCanExecuteChanged();
+            DefaultCharacterizeToolTip = null;
+        }
+
+        /// <summary>
+        /// Every command of the document asks again whether it can run, and so do the add-ins'
+        /// commands.
+        /// </summary>
+        private void RefreshCommandsExecuteStatus(object args = null)
+        {
+            ICommand[] commands =
+            {
+                SaveCommand, SaveAsCommand, ImportAssayFromExcelCommand, ImportAssayFromTextCommand, ImportAssayFromSpiralCommand,
+                ImportCrudeSuiteCommand, ImportFromPIMSCommand, NewAssayCommand, CharacterizeAssayCommand,
+                CharacterizeAssayWithoutAdjustingCommand, BlendCommand, ImportLibraryAssayCommand, AssayDownloadCommand,
+                GenerateReportCommand, AssayWatcherCommand, OptionsCommand, PlugInCommand, ReCutPIMSMappingCommand,
+                MigrateCustomLibraryCommand, ManageAssayLibraryCommand
+            };
+            foreach (ICommand command in commands)
+            {
+                DelegateCommand<object> delegateCommand = command as DelegateCommand<object>;
+                if (delegateCommand != null)
+                {
+                    delegateCommand.RaiseCanExecuteChanged();
+                }
+            }
+            AAMPlugInManager.RefreshPlugInCommands();
         }
 
         
@@ -271,6 +331,8 @@ namespace BelneLia.TorroRex.ShellComponent
             ImportAssayFromTextCommand = new DelegateCommand<object>(ExecuteImportAssayFromTextCommand, CanExecuteImportAssayFromTextCommand);
             // With no can-execute delegate, this command is always enabled.
             ImportCrudeSuiteCommand = new DelegateCommand<object>(ExecuteImportCrudeSuiteCommand);
+            ImportAssayFromSpiralCommand = new DelegateCommand<object>(ExecuteImportAssayFromSpiralCommand);
+            ImportFromPIMSCommand = new DelegateCommand<object>(ExecuteImportFromPIMSCommand, CanExecuteImportFromPIMSCommand);
             NewAssayCommand = new DelegateCommand<object>(ExecuteNewAssayCommand, CanExecuteNewAssayCommand);
             CharacterizeAssayCommand = new DelegateCommand<object>(ExecuteCharacterizeAssayCommand, CanExecuteCharacterizeAssayCommand);
             CharacterizeAssayWithoutAdjustingCommand = new DelegateCommand<object>(ExecuteCharacterizeAssayWithoutAdjustingCommand, CanExecuteCharacterizeAssayWithoutAdjustingCommand);

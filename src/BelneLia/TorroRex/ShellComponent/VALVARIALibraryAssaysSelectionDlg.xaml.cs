@@ -1,7 +1,7 @@
 using BelneLia.TorroRex.UI.Infrastructure;
 using BelneLia.TorroRex.Utility;
 using Microsoft.Practices.Composite.Presentation.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Linq;
 using System.Windows;

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using BelneLia.TorroRex.UI.Infrastructure;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace BelneLia.TorroRex.ShellComponent
 {

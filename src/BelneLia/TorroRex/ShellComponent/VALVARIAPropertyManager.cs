@@ -1,7 +1,7 @@
 using BelneLia.TorroRex.UI.Infrastructure;
 using BelneLia.Visualisation.CommonShell;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 namespace BelneLia.TorroRex.ShellComponent
 {
     class VALVARIAPropertyManager : IValvariaPropertyManager

@@ -258,7 +258,7 @@ namespace BelneLia.TorroRex.ShellComponent
                     // ends up in the catch below.
                     if (e.NewValue.ToString() != e.OldValue.ToString())
                     {
-                        ((BelneLia.TorroRex.Document.VALVARIADocument)this.Document).UnitSetChanged(selectedUnitSets, comboEditor.Name, e.OldValue.ToString(), e.NewValue.ToString());
+                        ((VALVARIADocument)this.Document).UnitSetChanged(selectedUnitSets, comboEditor.Name, e.OldValue.ToString(), e.NewValue.ToString());
                     }
                 }
             }
@@ -384,7 +384,7 @@ namespace BelneLia.TorroRex.ShellComponent
             }
             else
             {
-                ((BelneLia.TorroRex.Document.VALVARIADocument)this.Document).GetPlotManager().CreateOrActivePlotScreen(e.Item.Tag.ToString(), plotdataattached);
+                ((VALVARIADocument)this.Document).GetPlotManager().CreateOrActivePlotScreen(e.Item.Tag.ToString(), plotdataattached);
             }
         }
 
