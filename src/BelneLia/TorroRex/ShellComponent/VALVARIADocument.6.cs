@@ -700,9 +700,13 @@ namespace BelneLia.TorroRex.ShellComponent
             PublishRunCommand("ManageAssayLibrary");
         }
 
+        /// <summary>
+        /// Assay libraries are managed by the library manager add-in, which only some run modes
+        /// load.
+        /// </summary>
         private bool CanExecuteManageAssayLibraryCommand(object args)
         {
-            return true;
+            return AAMPlugInManager.GetPlugInByName("ValvariaLibraryManagerIntegrator") != null;
         }
 
         public ICommand OptionsCommand
@@ -760,9 +764,12 @@ namespace BelneLia.TorroRex.ShellComponent
             InitializeLibraryMigration();
         }
 
+        /// <summary>
+        /// The migration needs its add-in in the container, since resolving a missing one throws.
+        /// </summary>
         private bool CanExecuteMigrateCustomLibraryCommand(object args)
         {
-            return true;
+            return UnityContainer.IsRegistered<IValvariaPlugIn>("VALVARIALibraryMigrationAddIn");
         }
     }
 }
