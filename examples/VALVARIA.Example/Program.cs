@@ -26,23 +26,34 @@ namespace VALVARIA.Example
 
             foreach (string action in args)
             {
-                switch (action)
+                if (!RunHostAction(container, action))
                 {
-                    case "component-manager":
-                        container.Resolve<IValvariaComponentManager>().GenerateComponentManager();
-                        break;
-                    case "property-manager":
-                        container.Resolve<IValvariaPropertyManager>().GeneratePropertyManager();
-                        break;
-                    case "assay-download":
-                        container.Resolve<IValvariaExternalAssayDownloadManager>().GenerateAssayDownloadData();
-                        break;
-                    default:
-                        Console.Error.WriteLine("Unknown action " + action + "; the actions are component-manager, property-manager and assay-download.");
-                        return 1;
+                    Console.Error.WriteLine("Unknown action " + action + "; the actions are component-manager, property-manager and assay-download.");
+                    return 1;
                 }
             }
             return 0;
+        }
+
+        /// <summary>
+        /// Opens the screen the action names; false for an unknown action.
+        /// </summary>
+        public static bool RunHostAction(IUnityContainer container, string action)
+        {
+            switch (action)
+            {
+                case "component-manager":
+                    container.Resolve<IValvariaComponentManager>().GenerateComponentManager();
+                    return true;
+                case "property-manager":
+                    container.Resolve<IValvariaPropertyManager>().GeneratePropertyManager();
+                    return true;
+                case "assay-download":
+                    container.Resolve<IValvariaExternalAssayDownloadManager>().GenerateAssayDownloadData();
+                    return true;
+                default:
+                    return false;
+            }
         }
 
         /// <summary>

@@ -18,18 +18,7 @@ namespace VALVARIA.Tests
             ShowScreenEventArgs shown = null;
             container.Resolve<IEventAggregator>().GetEvent<ShowScreenEvent>().Subscribe(e => shown = e);
 
-            switch (action)
-            {
-                case "component-manager":
-                    container.Resolve<IValvariaComponentManager>().GenerateComponentManager();
-                    break;
-                case "property-manager":
-                    container.Resolve<IValvariaPropertyManager>().GeneratePropertyManager();
-                    break;
-                default:
-                    container.Resolve<IValvariaExternalAssayDownloadManager>().GenerateAssayDownloadData();
-                    break;
-            }
+            Assert.True(VALVARIA.Example.Program.RunHostAction(container, action));
 
             Assert.Equal(factoryKey, shown.ScreenFactoryKey);
             var viewModel = (IValvariaViewModel)shown.ScreenSubject.GetType().GetProperty("ViewModel").GetValue(shown.ScreenSubject);
