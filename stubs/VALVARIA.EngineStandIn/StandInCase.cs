@@ -108,13 +108,6 @@ namespace VALVARIA.EngineStandIn
             IsDirty = true;
         }
 
-        public bool RemoveAssay(IValvariaAssay assay)
-        {
-            bool removed = _assays.Remove(assay as StandInAssay);
-            IsDirty |= removed;
-            return removed;
-        }
-
         public IValvariaFluidPackage FindFluidPackage(string name)
         {
             return _fluidPackages.FirstOrDefault(p => p.Name == name);

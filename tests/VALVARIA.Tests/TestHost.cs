@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using BelneLia.TorroRex.UI.Infrastructure;
-using Microsoft.Practices.Composite.Presentation.Commands;
 using Unity;
 using Xunit;
 
