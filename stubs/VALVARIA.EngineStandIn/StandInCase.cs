@@ -65,7 +65,7 @@ namespace VALVARIA.EngineStandIn
         }
 
         /// <summary>
-        /// Returns null when the name is empty or taken.
+        /// A new case assay (CPAssay). Returns null when the name is empty or taken.
         /// </summary>
         public IValvariaAssay CreateAssay(string name)
         {
@@ -73,7 +73,7 @@ namespace VALVARIA.EngineStandIn
             {
                 return null;
             }
-            var assay = new StandInAssay(name);
+            var assay = new StandInAssay(name) { AssayType = ValvariaAssayType.CPAssay };
             AddAssay(assay, -1);
             return assay;
         }

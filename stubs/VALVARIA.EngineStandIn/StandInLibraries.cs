@@ -82,8 +82,8 @@ namespace VALVARIA.EngineStandIn
         }
 
         /// <summary>
-        /// Creates the assay in the target case under the new name, whether or not the library
-        /// was opened for copying. Null for an unknown assay, no case or a taken name.
+        /// Creates the assay in the target case under the new name, as a library Assay, whether
+        /// or not the library was opened for copying. Null for an unknown assay, no case or a taken name.
         /// </summary>
         public IValvariaAssay CopyToCase(string assayName, IValvariaCase targetCase, string newName)
         {
@@ -91,11 +91,12 @@ namespace VALVARIA.EngineStandIn
             {
                 return null;
             }
-            IValvariaAssay assay = targetCase.CreateAssay(newName);
+            var assay = targetCase.CreateAssay(newName) as StandInAssay;
             if (assay == null)
             {
                 return null;
             }
+            assay.AssayType = ValvariaAssayType.Assay;
             assay.Description.FromSource = Name;
             AddCut(assay, "Light ends", -50.0, 36.0);
             AddCut(assay, "Naphtha", 36.0, 180.0);

@@ -37,7 +37,7 @@ namespace BelneLia.TorroRex.Utility
             }
             try
             {
-                using (new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                using (new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.None))
                 {
                 }
                 return false;
