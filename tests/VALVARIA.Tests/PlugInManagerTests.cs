@@ -109,7 +109,7 @@ namespace VALVARIA.Tests
         }
 
         [Fact]
-        public void LifecycleReportsFailuresAndStopsAtTheFirstThrowingExit()
+        public void LifecycleReportsFailuresAndExitsTheAddInsAfterAThrowingExit()
         {
             var manager = new PlugInManager();
             manager.AddPlugIn("First", new FakePlugIn { OnInitialize = () => false, OnExit = () => { throw new InvalidOperationException(); } });
@@ -119,7 +119,7 @@ namespace VALVARIA.Tests
 
             Assert.Equal("Second initialized failed", manager.InitializeAllPlugIn(null));
             manager.ExitAllPlugIn();
-            Assert.False(last.Exited);
+            Assert.True(last.Exited);
 
             last.OnInitialize = () => { throw new InvalidOperationException("broken"); };
             Assert.Equal("broken", manager.InitializeAllPlugIn(null));
@@ -219,6 +219,7 @@ namespace VALVARIA.Tests
             File.Copy(typeof(EngineStandInModule).Assembly.Location, Path.Combine(AdditionalFolder, "NoMapping.dll"));
             File.Copy(typeof(PlugInManagerTests).Assembly.Location, Path.Combine(AdditionalFolder, "NoModule.dll"));
             File.WriteAllText(Path.Combine(AdditionalFolder, "Notes.txt"), "not a DLL");
+            File.WriteAllText(Path.Combine(AdditionalFolder, "Native.dll"), "not an assembly");
 
             manager.InitializeValvariaIntegrator();
 

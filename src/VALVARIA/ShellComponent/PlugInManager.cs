@@ -69,17 +69,16 @@ namespace VALVARIA.ShellComponent
             if (this._dicValvariaIntegrator == null)
                 return;
 
-            try
+            // An Exit that throws is swallowed, and the add-ins after it are still exited.
+            foreach (var item in this._dicValvariaIntegrator)
             {
-                // The first Exit that throws ends the loop, so later add-ins are not exited; the
-                // exception is swallowed.
-                foreach (var item in this._dicValvariaIntegrator)
+                try
                 {
                     item.Value.Exit();
                 }
-            }
-            catch (Exception)
-            {                
+                catch (Exception)
+                {
+                }
             }
         }
 
@@ -317,7 +316,7 @@ namespace VALVARIA.ShellComponent
                             pii.MappingName = GetMappingName(item);
                             if (!string.IsNullOrEmpty(pii.MappingName))
                             {
-                                dicAdditionPlugInList.Add(pii.MappingName, pii);
+                                dicAdditionPlugInList[pii.MappingName] = pii;
                             }
                         }
                     }
@@ -562,15 +561,22 @@ namespace VALVARIA.ShellComponent
         /// </summary>
         public static string GetModuleName(string assemblyPath)
         {
-            // Picks the first type whose first listed interface is named IModule. Returns null
-            // when there is none or it has no ModuleAttribute.
+            // Picks the first type that implements an interface named IModule. Returns null
+            // when there is none, it has no ModuleAttribute, or the file is no loadable assembly.
             string moduleName = null;
 
-            var attribute = Assembly.LoadFrom(assemblyPath)
-                                .GetTypes()
-                                .Where(t => t.GetInterfaces() != null && t.GetInterfaces().Count() != 0 &&
-                                            t.GetInterfaces()[0].Name == "IModule")
-                                .FirstOrDefault();
+            Type attribute = null;
+            try
+            {
+                attribute = Assembly.LoadFrom(assemblyPath)
+                                    .GetTypes()
+                                    .Where(t => t.GetInterfaces() != null && t.GetInterfaces().Any(i => i.Name == "IModule"))
+                                    .FirstOrDefault();
+            }
+            catch (Exception)
+            {
+                // Not a .NET assembly, or its types cannot be loaded: not our plug-in.
+            }
 
             if (attribute == null)
                 return moduleName;

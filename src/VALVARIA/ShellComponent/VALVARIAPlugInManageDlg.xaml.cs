@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -64,9 +65,8 @@ namespace VALVARIA.ShellComponent
 
         private void RemoveXmlNode(string assemblyName)
         {
-            // Iterates the live child list while removing from it, so a second match right after a
-            // removed node can be skipped.
-            foreach (XmlNode xn in _xmlNodeList)
+            // Iterates a copy of the child list, so every matching element is removed.
+            foreach (XmlNode xn in _xmlNodeList.Cast<XmlNode>().ToList())
             {
                 if ((xn as XmlElement).GetAttribute("AssemblyName") == assemblyName)
                 {
