@@ -198,9 +198,11 @@ namespace BelneLia.TorroRex.ShellComponent
             try
             {
                 var dcs = new DataContractSerializer(typeof(VALVARIASerializableTable));
-                var fs = new FileStream(SystemEnvironment.AssayTemplateFilePath, FileMode.Open, FileAccess.Read);
-                st = dcs.ReadObject(fs) as VALVARIASerializableTable;
-                fs.Close();
+                using (var fs = new FileStream(SystemEnvironment.AssayTemplateFilePath, FileMode.Open, FileAccess.Read))
+                {
+                    st = dcs.ReadObject(fs) as VALVARIASerializableTable;
+                    fs.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -506,6 +508,7 @@ namespace BelneLia.TorroRex.ShellComponent
             }
             else
             {
+                assayViewModel.SetDataObject(assay);
                 option.AssayName = newAssayName;
                 assay.IsRefSYSSimEnv = option.IsSimEnv;
 

@@ -120,6 +120,7 @@ namespace BelneLia.TorroRex.ShellComponent
                     }
                     catch (Exception)
                     {
+                        retVal = _GlobalUnitSet;
                     }
                     finally
                     {
@@ -154,6 +155,7 @@ namespace BelneLia.TorroRex.ShellComponent
                         }
                         catch (Exception)
                         {
+                            retVal = _GlobalUnitSet;
                         }
                         finally
                         {
@@ -177,8 +179,8 @@ namespace BelneLia.TorroRex.ShellComponent
                 rootKey.Close();
             }
 
-            // Returns null when the key or value is missing and IsKey is false, or when the
-            // registry write threw.
+            // Returns null when the key or value is missing and IsKey is false. When the registry
+            // write throws, the unit set chosen before it is returned.
             return retVal;
         }
 

@@ -185,12 +185,11 @@ namespace BelneLia.TorroRex.ShellComponent
                         assayIds.Add(id1);
                     }
                 }
-                // library keeps its last value between the blocks. If the 2013 or special list is
-                // empty, the null check below sees the library from the block before and closes it
-                // a second time.
+                // library is cleared once closed, so an empty 2013 list does not close it again.
                 if (null != library)
                 {
                     library.CloseOutLibrary();
+                    library = null;
                 }
 
                 libraryName = "Assay Library 2013";
@@ -517,10 +516,8 @@ namespace BelneLia.TorroRex.ShellComponent
                 }
                 else
                 {
-                    // Replace removes every occurrence of " - n", not only the trailing one, so a
-                    // name such as "A - 1 - 1" loses both parts before the next suffix is
-                    // appended.
-                    newName = newName.Replace(" - " + defaultSuffix, "");
+                    // Only the trailing " - n" is removed before the next suffix is appended.
+                    newName = newName.Substring(0, newName.Length - (" - " + defaultSuffix).Length);
                     defaultSuffix ++;
                     newName += " - " + defaultSuffix;
                 }

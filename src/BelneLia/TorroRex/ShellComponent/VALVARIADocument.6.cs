@@ -75,8 +75,8 @@ namespace BelneLia.TorroRex.ShellComponent
             var propNameIndex = 0;
             var unitColIndex = 1;
 
-            // Tables with fewer than two rows are left untouched.
-            if (unitColIndex >= assayTable.Rows.Count) return;
+            // Tables with fewer than two columns are left untouched.
+            if (unitColIndex >= assayTable.Columns.Count) return;
             
             var dataRows = GetDataRows(assayTable);
 

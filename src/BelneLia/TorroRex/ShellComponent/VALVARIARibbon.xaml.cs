@@ -254,11 +254,10 @@ namespace BelneLia.TorroRex.ShellComponent
                 {
                     var selectedUnitSets = comboEditor.SelectedItem.ToString();
 
-                    // Both values are compared as text; a null old or new value throws here and
-                    // ends up in the catch below.
-                    if (e.NewValue.ToString() != e.OldValue.ToString())
+                    // Both values are compared as text; a null value reads as an empty string.
+                    if (Convert.ToString(e.NewValue) != Convert.ToString(e.OldValue))
                     {
-                        ((VALVARIADocument)this.Document).UnitSetChanged(selectedUnitSets, comboEditor.Name, e.OldValue.ToString(), e.NewValue.ToString());
+                        ((VALVARIADocument)this.Document).UnitSetChanged(selectedUnitSets, comboEditor.Name, Convert.ToString(e.OldValue), Convert.ToString(e.NewValue));
                     }
                 }
             }
@@ -402,9 +401,11 @@ namespace BelneLia.TorroRex.ShellComponent
 
             if (runmode.Equals(VALVARIARunMode.BasicUser))
             {
-                // Blend is hidden but never made visible again here, so a later reset for another
-                // mode keeps it hidden.
                 this.VALVARIABlend.Visibility = System.Windows.Visibility.Hidden;
+            }
+            else
+            {
+                this.VALVARIABlend.Visibility = System.Windows.Visibility.Visible;
             }
 
             this.VALVARIATabHome.RibbonGroups.Add(this.AssayGroup);
